@@ -1,5 +1,3 @@
-using CsvPeek.App;
-
 namespace CsvPeek.App
 {
     static class Program
