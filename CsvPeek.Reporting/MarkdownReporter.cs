@@ -34,9 +34,6 @@ public class MarkdownReporter
 
         foreach (var col in profile.Columns)
         {
-            var mean   = Fmt(col.Mean);
-            var stdDev = Fmt(col.StdDev);
-
             // Joining with " | " and wrapping the first and last cells gives one table row whose
             // cell count must match the ten header columns.
             sb.AppendLine(string.Join(" | ",
@@ -48,8 +45,8 @@ public class MarkdownReporter
                 col.DistinctCount.ToString("N0", inv),
                 Fmt(col.Min),
                 Fmt(col.Max),
-                mean,
-                stdDev + " |"));
+                Fmt(col.Mean),
+                Fmt(col.StdDev) + " |"));
         }
 
         sb.AppendLine();
